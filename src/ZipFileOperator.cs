@@ -10,8 +10,9 @@ namespace Torritix.Services.PHome.AutoUpdate
 
         public class ZipFileEntry
         {
-            public string FilenameInZip;
             internal ZipArchiveEntry Entry;
+
+            public string FilenameInZip => Entry.FullName;
         }
 
         public static ZipFileOperator Open(string path, FileAccess access)
@@ -25,7 +26,7 @@ namespace Torritix.Services.PHome.AutoUpdate
             List<ZipFileEntry> entries = new List<ZipFileEntry>();
             foreach (ZipArchiveEntry entry in archive.Entries)
             {
-                entries.Add(new ZipFileEntry { FilenameInZip = entry.FullName, Entry = entry });
+                entries.Add(new ZipFileEntry { Entry = entry });
             }
             return entries;
         }

@@ -50,10 +50,11 @@ namespace Torritix.Services.PHome.AutoUpdate
 
         private static bool ExtractPackage(string package, string location)
         {
-            ZipFileOperator operator2 = ZipFileOperator.Open(package, System.IO.FileAccess.Read);
-            List<ZipFileOperator.ZipFileEntry> entryList = operator2.ReadCentralDir();
+            ZipFileOperator operator2 = null;
             try
             {
+                operator2 = ZipFileOperator.Open(package, System.IO.FileAccess.Read);
+                List<ZipFileOperator.ZipFileEntry> entryList = operator2.ReadCentralDir();
                 foreach (ZipFileOperator.ZipFileEntry entry in entryList)
                 {
                     operator2.ExtractFile(entry, GetEntryPath(location, entry.FilenameInZip));
@@ -63,7 +64,7 @@ namespace Torritix.Services.PHome.AutoUpdate
             }
             catch (Exception)
             {
-                operator2.Close();
+                operator2?.Close();
                 return false;
             }
         }

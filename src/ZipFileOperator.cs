@@ -17,8 +17,7 @@ namespace Torritix.Services.PHome.AutoUpdate
 
         public static ZipFileOperator Open(string path, FileAccess access)
         {
-            ZipArchiveMode mode = access == FileAccess.Read ? ZipArchiveMode.Read : ZipArchiveMode.Update;
-            return new ZipFileOperator { archive = ZipFile.Open(path, mode) };
+            return new ZipFileOperator { archive = ZipFile.OpenRead(path) };
         }
 
         public List<ZipFileEntry> ReadCentralDir()
@@ -31,14 +30,13 @@ namespace Torritix.Services.PHome.AutoUpdate
             return entries;
         }
 
-        public bool ExtractFile(ZipFileEntry entry, string path)
+        public void ExtractFile(ZipFileEntry entry, string path)
         {
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             if (!entry.FilenameInZip.EndsWith("/"))
             {
                 entry.Entry.ExtractToFile(path, true);
             }
-            return true;
         }
 
         public void Close()

@@ -37,6 +37,8 @@ namespace Torritix.Services.PHome.AutoUpdate.Tests
         {
             Assert.Equal(2, Extract("../x"));
             Assert.False(File.Exists(target + "/../x"));
+            File.WriteAllText(target + "/../c.zip", "");
+            Assert.Equal(2, AutoUpdate.DownloadExtractPackage(new Uri(target + "/..").AbsoluteUri, "c.zip", target));
             Assert.Equal(1, AutoUpdate.DownloadExtractPackage(new Uri(target + "/..").AbsoluteUri, "none.zip", target));
             Assert.Empty(Directory.GetFileSystemEntries(target));
         }

@@ -50,21 +50,21 @@ namespace Torritix.Services.PHome.AutoUpdate
 
         private static bool ExtractPackage(string package, string location)
         {
-            ZipFileOperator operator2 = null;
+            ZipFileOperator zipOperator = null;
             try
             {
-                operator2 = ZipFileOperator.Open(package, System.IO.FileAccess.Read);
-                List<ZipFileOperator.ZipFileEntry> entryList = operator2.ReadCentralDir();
+                zipOperator = ZipFileOperator.Open(package, System.IO.FileAccess.Read);
+                List<ZipFileOperator.ZipFileEntry> entryList = zipOperator.ReadCentralDir();
                 foreach (ZipFileOperator.ZipFileEntry entry in entryList)
                 {
-                    operator2.ExtractFile(entry, GetEntryPath(location, entry.FilenameInZip));
+                    zipOperator.ExtractFile(entry, GetEntryPath(location, entry.FilenameInZip));
                 }
-                operator2.Close();
+                zipOperator.Close();
                 return true;
             }
             catch (Exception)
             {
-                operator2?.Close();
+                zipOperator?.Close();
                 return false;
             }
         }

@@ -39,8 +39,7 @@ namespace Torritix.Services.PHome.AutoUpdate
             DownloadManager downloader = new DownloadManager();
             try
             {
-                WebExceptionStatus downLoad = downloader.DownLoad(targetFileUrl + @"//" + catalogFileName, tmpCatalogFile);
-                return (downLoad == WebExceptionStatus.Success);
+                return downloader.DownLoad(targetFileUrl + @"//" + catalogFileName, tmpCatalogFile) == WebExceptionStatus.Success;
             }
             catch (WebException)
             {
